@@ -2,7 +2,6 @@ using Foundation;
 using System;
 using System.Collections.Generic;
 using AppKit;
-using CoreGraphics;
 
 namespace MacMBoxExport
 {

@@ -1,9 +1,7 @@
 using Foundation;
 using AppKit;
-using CoreGraphics;
 using System.Runtime.CompilerServices;
 using Aspose.Email.Mapi;
-using Aspose.Email.Outlook;
 using Aspose.Email.Storage.Pst;
 
 namespace MacMBoxExport

@@ -3,8 +3,6 @@ using AppKit;
 
 using Foundation;
 using System.Linq;
-using Aspose.Email.Live.Demos.UI;
-using MsOxToPst;
 
 namespace MacMBoxExport
 {
@@ -114,6 +112,7 @@ namespace MacMBoxExport
         {
            
         }
+        [Action("HelpButtonClick:")]
         public void HelpButtonClick(NSObject sender)
         {
             try
@@ -126,6 +125,7 @@ namespace MacMBoxExport
                 Log.WriteErrorLog(" " + Ex + " in VC.HelpButtonClick func");
             }            
         }
+        [Action("SuportBottonClick:")]
         public void SuportBottonClick(NSObject sender)
         {
             try
@@ -138,6 +138,7 @@ namespace MacMBoxExport
                 Log.WriteErrorLog(" " + Ex + " in VC.SuportBottonClick func");
             }
         }
+        [Action("BuyButtonClick:")]
         public void BuyButtonClick(NSObject sender)
         {
             try

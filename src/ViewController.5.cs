@@ -253,7 +253,8 @@ namespace MacMBoxExport
 
                 iCurMsgFilesCount = 0;
                 iFileCountForDispaly = 0;
-                iCurThreadCount = 0;
+                // This export is the one running thread that Stop can end.
+                iCurThreadCount = 1;
 
                 //folder name list
                 string strDestFilePathForFldr = strDestFilePath;
@@ -645,7 +646,7 @@ namespace MacMBoxExport
                             {
                                 if (iExportType == (int)Constants.const_isOffice365)
                                 {
-                                    strIMAPDestPath.Replace("/", "_");
+                                    strIMAPDestPath = strIMAPDestPath.Replace("/", "_");
                                     // Office 365 folder names are cut to 20 characters. If that
                                     // name exists, the first 17 characters plus "_n" are tried for
                                     // n = 1 to 99. "_1" gives 19 characters and "_99" gives 20, so
@@ -868,6 +869,7 @@ namespace MacMBoxExport
                         string selAttachName = string.Empty;
                         string selAttachPath = string.Empty;
                         Aspose.Email.Clients.Pop3.Pop3MessageInfo messageInfo = null;
+                        iCurConvertedEMailsPerFolder = ConvertedEMailsPerFolderCountList[iForIndex];
                         // Progress is advanced before the message is fetched, so failed and
                         // filtered messages also move the bar.
                         Progress = Progress + ProgressValue;
@@ -3573,12 +3575,15 @@ namespace MacMBoxExport
                     }
                     // These increments end each folder that reached the message loop. They move
                     // the per-folder lists on to the next source folder.
+                    ExportedStatusList[iForIndex] = StopFlag ? "Aborted" : "Completed";
+                    UpdateLog(this, new DoWorkEventArgs(new ThreadParam { index = iForIndex }));
                     iCurMsgFilesCount++;
                     iForIndex += 1;
                 }
                 // Completion is flagged first, then handed to the main thread. This path also runs
                 // after a stop request ends the folder loop.
                 bMainThreadComplete = true;
+                iCurThreadCount = 0;
 
                 BeginInvokeOnMainThread(() =>
                 {

@@ -11,17 +11,14 @@ using Aspose.Email.Clients.Pop3;
 using Aspose.Email.Storage.Pst;
 using Aspose.Email.Storage.Mbox;
 using Aspose.Email.Clients;
-using CoreText;
 using Aspose.Words;
 using System.Resources;
 
 using System.Runtime.InteropServices;
-using CoreFoundation;
 using System.ComponentModel;
 using iText.Kernel.Pdf;
 using iText.Layout;
 using iText.Layout.Element;
-using iText.IO.Image;
 
 namespace MacMBoxExport
 {
@@ -254,7 +251,7 @@ namespace MacMBoxExport
                             strFromMailMessage1 = strFromMailMessage1.Replace('\n', '_');
                         }
 
-                        string strFilterFromText = strFromMailMessage1;
+                        string strFilterFromText = strFrom;
                         if (strFromMailMessage1.Length > 0 && strFilterFromText.Length > 0 && strFromMailMessage1.ToLower().IndexOf(strFilterFromText.ToLower(), 0) != -1)
                         {
                             iTotValidFilterCount = iTotValidFilterCount + 1;
@@ -287,7 +284,7 @@ namespace MacMBoxExport
                             strToMailMessage1 = strToMailMessage1.Replace('\n', '_');
                         }
 
-                        string strFilterToText = strToMailMessage1;
+                        string strFilterToText = strTo;
                         if (strToMailMessage1.Length > 0 && strFilterToText.Length > 0 && strToMailMessage1.ToLower().IndexOf(strFilterToText.ToLower(), 0) != -1)
                         {
                             iTotValidFilterCount = iTotValidFilterCount + 1;

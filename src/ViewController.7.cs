@@ -10,14 +10,11 @@ using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using iText.Kernel.Pdf;
 using Aspose.Words;
-using Aspose.Words.Saving;
 using System.Linq;
 using iText.Layout;
 using iText.Layout.Element;
-using iText.Layout.Borders;
 using Aspose.Email.Mime;
 using Microsoft.Win32;
-using iText.Kernel.Events;
 using Aspose;
 
 namespace MacMBoxExport
@@ -292,6 +289,7 @@ namespace MacMBoxExport
                     }
 
 
+                    bodyContent = bodyContent.Replace("&", "&amp;");
                     bodyContent = bodyContent.Replace("<", "&lt;");
                     bodyContent = bodyContent.Replace(">", "&gt;");
 
@@ -419,7 +417,7 @@ namespace MacMBoxExport
 
                     // build string
                     string subjStr = string.Empty;
-                    subjStr = oldSubjectStr + " xml:space=\"preserve\">" + mapiMessage.Subject + newSubjectStr;
+                    subjStr = oldSubjectStr + " xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(mapiMessage.Subject) + newSubjectStr;
                     xmlStr = xmlStr.Insert(location, subjStr);
                 }
                 catch (Exception ex)
@@ -614,7 +612,7 @@ namespace MacMBoxExport
 
                         /* Write File name lenthg */
                         String fName = name;
-                        short l = (short)fName.Length;
+                        short l = (short)Encoding.UTF8.GetByteCount(fName);
                         var b0 = (byte)l;
                         fs.WriteByte(b0);
                         var b1 = (byte)(l >> 8);
@@ -722,7 +720,7 @@ namespace MacMBoxExport
 
                         // Write Header file
                         String fName = name;
-                        short l = (short)fName.Length;
+                        short l = (short)Encoding.UTF8.GetByteCount(fName);
                         var b0 = (byte)l;
                         fs.WriteByte(b0);
                         var b1 = (byte)(l >> 8);

@@ -5,14 +5,11 @@ using System.Security.Policy;
 using System.Timers;
 using AppKit;
 using System.Collections.Generic;
-using MacMbox;
 using System.Runtime.ConstrainedExecution;
 using System.Drawing;
 using Aspose.Email;
 using Aspose.Email.Clients.Imap;
 using Aspose.Email.Clients.Pop3;
-using Aspose.Email.Clients.Graph;
-using Aspose.Email.Clients.Exchange.WebService;
 using Aspose.Email.Storage.Pst;
 
 namespace MacMBoxExport

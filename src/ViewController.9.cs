@@ -442,6 +442,9 @@ namespace MacMBoxExport
                 return;
             }
 
+            // The filters are read here, before either export worker starts.
+            GetTab3Filters();
+
             // The export type must be known before the account branch, because iExportType selects
             // the provider host below.
             GetSelectedExportType();

@@ -8,12 +8,10 @@ using Aspose.Email.Mapi;
 using Aspose.Email.Clients.Imap;
 using Aspose.Email.Clients;
 using Aspose.Email.Clients.Pop3;
-using Aspose.Email.Clients.Security;
 using AppKit;
 using Foundation;
 using Aspose.Email.Storage.Mbox;
 using Aspose.Words;
-using Aspose.Words.Reporting;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
@@ -129,24 +127,12 @@ namespace MacMBoxExport
         {
         }
         /// <summary>
-        /// This builds the outline data source, styles the help labels and fills the source list.
+        /// This styles the help labels and fills the source list.
         /// Each part is wrapped separately so a failure in one does not block the others.
         /// </summary>
         public override void AwakeFromNib()
         {
             base.AwakeFromNib();
-            try
-            {
-                // The data source is built from the current value of nodeTree.
-                Tab2DataSourceObj = new Tab2TableDataSource(nodeTree);
-                Tab2Table.DataSource = Tab2DataSourceObj;
-                Tab2Table.Delegate = new Tab2TableDelegate(Tab2DataSourceObj);
-            }
-            catch (Exception Ex)
-            {
-                string msg = string.Format("{0} exception caught", Ex);
-                Log.WriteErrorLog(" " + msg + " in VC.AFN01");
-            }
             try
             {
                 NSColor helpColor = NSColor.Blue;
@@ -613,7 +599,7 @@ namespace MacMBoxExport
         }
         /// <summary>
         /// The tree root is created before the base call. It has no parent and is marked with State
-        /// 2.
+        /// 2. The outline's data source is built on it here, since AwakeFromNib runs first.
         /// </summary>
         public override void ViewDidLoad()
         {
@@ -629,6 +615,18 @@ namespace MacMBoxExport
             {
                 string msg = string.Format("{0} exception caught", Ex);
                 Log.WriteErrorLog(" " + msg + " in VC.ViewDidLoad func");
+            }
+            try
+            {
+                // The data source is built from the nodeTree made above.
+                Tab2DataSourceObj = new Tab2TableDataSource(nodeTree);
+                Tab2Table.DataSource = Tab2DataSourceObj;
+                Tab2Table.Delegate = new Tab2TableDelegate(Tab2DataSourceObj);
+            }
+            catch (Exception Ex)
+            {
+                string msg = string.Format("{0} exception caught", Ex);
+                Log.WriteErrorLog(" " + msg + " in VC.AFN01");
             }
         }
         public void SetWindowTitle(string strTitle)
