@@ -24,9 +24,19 @@ namespace AppKit
     internal static class MainLoop
     {
         static readonly ConcurrentQueue<Action> work = new ConcurrentQueue<Action>();
-        static readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+        static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        // Set when work is posted or input comes, so the main thread wakes at once, as a run loop does.
+        static readonly AutoResetEvent wake = new AutoResetEvent(false);
+        static volatile bool inputEnded;
 
-        internal static void Post(Action action) => work.Enqueue(action);
+        internal static void Post(Action action)
+        {
+            work.Enqueue(action);
+            wake.Set();
+        }
+
+        // Waits up to timeout for posted work or input.
+        internal static void Idle(TimeSpan timeout) => wake.WaitOne(timeout > TimeSpan.Zero ? timeout : TimeSpan.Zero);
 
         internal static void RunPending()
         {
@@ -41,8 +51,12 @@ namespace AppKit
         {
             string line;
             while ((line = Console.In.ReadLine()) != null)
-                lines.Add(line);
-            lines.CompleteAdding();
+            {
+                lines.Enqueue(line);
+                wake.Set();
+            }
+            inputEnded = true;
+            wake.Set();
         }) { IsBackground = true }.Start();
 
         // Keeps running main-thread work until a line of input comes; null at the end of input.
@@ -51,10 +65,11 @@ namespace AppKit
             while (true)
             {
                 RunPending();
-                if (lines.TryTake(out var line, 10))
+                if (lines.TryDequeue(out var line))
                     return line;
-                if (lines.IsCompleted)
+                if (inputEnded && lines.IsEmpty)
                     return null;
+                wake.WaitOne();
             }
         }
 
@@ -335,7 +350,7 @@ namespace AppKit
                         Console.WriteLine("wait: timed out: " + Describe(Find(name)));
                     return;
                 }
-                Thread.Sleep(10);
+                MainLoop.Idle(deadline - DateTime.Now);
             }
         }
 

@@ -15,8 +15,10 @@ namespace MacMBoxExport.Tests
     /// </summary>
     public class App
     {
-        public const string Login = "type Tab1Email alice@example.com\ntype Tab1Pass alice-pass\ntype Tab1Host 127.0.0.1\n" +
-            "type Tab1Port 10110\nclick Tab1LoginButton\nwait 30 Tab2WaitMessage2 Folder analysis is complete.\n";
+        public static string LoginAs(string password) => "type Tab1Email alice@example.com\ntype Tab1Pass " + password +
+            "\ntype Tab1Host 127.0.0.1\ntype Tab1Port 10110\nclick Tab1LoginButton\n";
+
+        public static readonly string Login = LoginAs("alice-pass") + "wait 30 Tab2WaitMessage2 Folder analysis is complete.\n";
 
         public string Home { get; } = Directory.CreateTempSubdirectory("mbox-home-").FullName;
         public string Desktop => Path.Combine(Home, "Desktop");
