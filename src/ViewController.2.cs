@@ -167,8 +167,8 @@ namespace MacMBoxExport
         public int FillDataForTab2Tree()
         {
 
-            // The list is cleared here on the worker thread, while ClearTab2Tree is queued on the
-            // main thread by the caller, so the two may run in either order.
+            // The list is cleared here on the worker thread. ClearTab2Tree, queued on the main thread
+            // by the caller, only reloads the view, so the two may run in either order.
             nodeTree.NodeList.Clear();
             nodeTree.State = 2;
             // ino and iPno are the ids given to the root node and to its parent.

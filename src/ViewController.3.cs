@@ -633,14 +633,13 @@ namespace MacMBoxExport
 		}
 
 		/// <summary>
-		/// The node list is cleared before the view is reloaded, so the outline view never asks for
-		/// rows that no longer exist.
+		/// Only reloads the view: FillDataForTab2Tree clears the node list on the worker, and
+		/// clearing it here too would drop the new Inbox when this runs after the fill.
 		/// </summary>
 		public void ClearTab2Tree()
 		{
 			try
 			{
-				nodeTree.NodeList.Clear();
 				Tab2OutlineView.ReloadData();
 			}
 			catch (Exception ex)

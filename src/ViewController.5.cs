@@ -1122,7 +1122,7 @@ namespace MacMBoxExport
                                 // A name clash adds the count as a suffix. For example,
                                 // "Hello.eml" becomes "Hello_3.eml" when three messages are
                                 // already converted.
-                                if (File.Exists(strEmlPath))
+                                if (File.Exists(strEmlPath) || File.Exists(strEmlPath + "x"))
                                 {
                                     strEmlPath = string.Empty;
                                     strEmlPath = strDestFilePath + "/" + curFolderList[iForIndex] + "/" + strFileName + "_" + ConvertedEMailsPerFolderCountList[iForIndex] + ".eml";
