@@ -54,7 +54,17 @@ namespace MacMBoxExport.Tests
             return Output;
         }
 
-        // The folder the run wrote into: the only folder under dest.
-        public static string RunFolder(string dest) => Directory.GetDirectories(dest).Single();
+        /// <summary>
+        /// Logs in, sets the options, chooses the export type and a destination folder (Browse), starts the backup,
+        /// answers the completion and trial alerts and shows the report; returns the run folder it wrote into.
+        /// </summary>
+        public string Export(string format, string options = "")
+        {
+            string destination = Path.Combine(Home, "backup");
+            Directory.CreateDirectory(destination);
+            Run(Login + options + "click StartEmailBk\nchoose Tab2Combo " + format + "\nclick Tab2Box1DestPathBrowseBT\n" + destination +
+                "\nclick Tab2StartBackup\nwait 120 StopButton Show Report\n\n\nshow Tab4Table");
+            return Directory.GetDirectories(destination).Single();
+        }
     }
 }
