@@ -26,15 +26,16 @@ namespace MacMBoxExport.Tests
         [Fact]
         public void UploadPutsEveryMessageIntoANewRunFolder()
         {
-            string[] before;
+            // Bob's account starts with no folder but INBOX, so the run folder is the only one.
             using (var bob = Bob())
-                before = Folders(bob);
+                foreach (var folder in bob.GetFolders(bob.PersonalNamespaces[0]).Where(f => f.FullName != "INBOX").OrderByDescending(f => f.FullName.Length))
+                    folder.Delete();
             string output = new App().Run(App.Login + Account + "click Tab2StartBackup\nwait 60 StopButton Show Report\n\n\nshow Tab4Table\nshow TabView");
             Assert.Contains("row 0: alice@example.com/Inbox | 5 | 5 | 0 | Completed", output);
             Assert.Contains("TabView: tab 3", output);
 
             using var client = Bob();
-            string inboxName = Folders(client).Except(before).Single(f => f.StartsWith("TalsaTix_") && f.EndsWith(".Inbox"));
+            string inboxName = Folders(client).Single(f => f.StartsWith("TalsaTix_") && f.EndsWith(".Inbox"));
             var inbox = client.GetFolder(inboxName);
             inbox.Open(FolderAccess.ReadOnly);
             var messages = Enumerable.Range(0, inbox.Count).Select(i => inbox.GetMessage(i)).OrderBy(m => m.Subject).ToList();
