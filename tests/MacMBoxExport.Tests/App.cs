@@ -37,6 +37,8 @@ namespace MacMBoxExport.Tests
             };
             start.Environment["HOME"] = Home;
             start.Environment["TZ"] = "UTC";
+            start.Environment["LANG"] = "C.UTF-8";
+            start.Environment.Remove("LC_ALL");
             start.Environment["http_proxy"] = proxy;
             using var process = Process.Start(start);
             var error = process.StandardError.ReadToEndAsync();

@@ -186,18 +186,20 @@ namespace MacMBoxExport.Tests
         }
 
         [Fact]
-        public void StopIsIgnoredWithoutARunAndAbortsARun()
+        public void StopIsIgnoredWithoutARunAbortsARunThenShowsTheReport()
         {
             var app = new App();
             string destination = Path.Combine(app.Home, "backup");
             string output = app.Run("click EmailBkReports\nclick StopButton\nshow TabView\nclick SelectEmailBkSource\n" + App.Login + "choose Tab2Combo PDF\nclick Tab2Box1DestPathBrowseBT\n" +
-                destination + "\nclick Tab2StartBackup\nwait 60 Tab4Table in progress\nclick StopButton\nOk\nwait 120 StopButton Show Report\n\n\nshow Tab4Table");
+                destination + "\nclick Tab2StartBackup\nwait 60 Tab4Table in progress\nclick StopButton\nOk\nwait 120 StopButton Show Report\n\n\nshow Tab4Table\nclick StopButton");
             Assert.Contains("> click StopButton\n> show TabView", output);
             Assert.Contains("ALERT Informational: Abort | Are you sure, you want to stop ?", output);
             Assert.Contains("ALERT Informational: Conversion Aborted", output);
             Assert.Contains("| Aborted", output);
             Assert.True(Directory.GetFiles(Directory.GetDirectories(destination).Single(), "*.pdf", SearchOption.AllDirectories).Length < 5);
             Assert.Contains("Conversion aborted.", app.SavingLog);
+            Assert.Contains("'" + Path.Combine(app.Desktop, "TalsaTix/Pop3Backup/SavingLog.txt") + "'", app.ErrorLog);
+            Assert.Contains("VC.T4StopButtonClick", app.ErrorLog);
         }
     }
 }
