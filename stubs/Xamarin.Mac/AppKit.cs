@@ -76,7 +76,8 @@ namespace AppKit
         public event EventHandler Activated;
         internal string ActionSelector;
         internal NSObject Target;
-        public virtual string StringValue { get; set; } = "";
+        string stringValue = "";
+        public virtual string StringValue { get => stringValue; set => stringValue = value ?? ""; }
         public double DoubleValue { set => StringValue = value.ToString(); }
         public bool Enabled { get; set; } = true;
         public void SizeToFit() { }
@@ -113,7 +114,8 @@ namespace AppKit
         public NSButton() { cell = new NSButtonCell { Button = this }; cell.GetTitle = () => Title; }
         readonly NSButtonCell cell;
         internal bool IsCheckbox;
-        public virtual string Title { get; set; } = "";
+        string title = "";
+        public virtual string Title { get => title; set => title = value ?? ""; }
         public NSCellStateValue State { get; set; }
         public bool Bordered { get; set; } = true;
         public NSButtonCell Cell => cell;
