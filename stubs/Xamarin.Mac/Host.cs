@@ -133,6 +133,8 @@ namespace AppKit
             foreach (var (control, selector, target) in actions)
                 (control.ActionSelector, control.Target) = (selector, byId.GetValueOrDefault(target) is NSViewController c ? c : null);
 
+            // Input is read from the start, so an alert raised while the window loads reads its answer.
+            MainLoop.StartReader();
             // Cocoa's order: outlets are set, then awakeFromNib, viewDidLoad, viewWillAppear.
             foreach (var view in views)
                 view.AwakeFromNib();
@@ -140,7 +142,6 @@ namespace AppKit
             Controller.ViewDidLoad();
             Controller.ViewWillAppear();
 
-            MainLoop.StartReader();
             string line;
             while ((line = MainLoop.ReadLine()) != null)
             {

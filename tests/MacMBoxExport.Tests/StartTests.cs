@@ -18,6 +18,18 @@ namespace MacMBoxExport.Tests
         }
 
         [Fact]
+        public void ConfigFileIsRefusedWithAnAlertAndTheDemoWindowOpens()
+        {
+            var app = new App();
+            Directory.CreateDirectory(Path.Combine(app.Home, Constants.PRODUCTNAMEDIR));
+            File.WriteAllText(Path.Combine(app.Home, Constants.PRODUCTNAMEDIR, Constants.CONFIGFILE), "PType:2\n");
+            string output = app.Run("\nshow\nshow Tab2Combo");
+            Assert.StartsWith("ALERT Warning: ErrorCode008: Error in reading product config file.", output);
+            Assert.Contains("window \"Pop3 Backup Demo\"", output);
+            Assert.Contains("TXT, PDF, IMAP", output);
+        }
+
+        [Fact]
         public void SourceListKeepsTheHostBoxAndItsHelpLinksOpenTheImapHelp()
         {
             var app = new App();
