@@ -242,7 +242,7 @@ namespace MacMBoxExport
                             // If the first constructor threw, imapClient may still hold a client
                             // from an earlier login or be null. The fallback hosts are tried in a
                             // fixed order, and each failure moves on to the next one.
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.mail.us-west-2.awsapps.com", sPort, Tab1SourceEmail, Tab1SourcePass);
                             imapClient.Timeout = 10000;
                         }
@@ -252,7 +252,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L01002");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.mail.us-west-1.awsapps.com", sPort, Tab1SourceEmail, Tab1SourcePass);
                                 imapClient.Timeout = 10000;
                             }
@@ -262,7 +262,7 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L01003");
                                 // imapClient is disposed before returning 1, so callers must not
                                 // use it after a failed login.
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // The alert is chosen from the first attempt's exception text
                                 // (Ex), not the last one, so a wrong password on the user's own
                                 // host still shows the credentials alert even when a fallback host
@@ -306,7 +306,7 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + Ex + " in VC.T1NT_L01004");
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             // The GoDaddy fallbacks are tried in order: the host the user gave,
                             // then the European server, then the Asian server.
                             imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.europe.secureserver.net", sPort, Tab1SourceEmail, Tab1SourcePass);
@@ -318,7 +318,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L01005");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.asia.secureserver.net", sPort, Tab1SourceEmail, Tab1SourcePass);
                                 imapClient.Timeout = 10000;
                             }
@@ -327,7 +327,7 @@ namespace MacMBoxExport
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L01006");
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 if (Ex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -371,7 +371,7 @@ namespace MacMBoxExport
                         try
                         {
 
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
 
 
                             string regionalServer = Tab1SourceHost;
@@ -387,7 +387,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L01008");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
 
 
                                 string regionalServer = Tab1SourceHost;
@@ -406,7 +406,7 @@ namespace MacMBoxExport
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L01009");
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 if (Ex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -447,7 +447,7 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + Ex + " in VC.T1NT_L010010");
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             // IBM Verse tries the user's host first, then the "ap" server, then
                             // the "ce" server.
                             imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.notes.ap.collabserv.com", sPort, Tab1SourceEmail, Tab1SourcePass);
@@ -459,7 +459,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L010011");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.notes.ce.collabserv.com", sPort, Tab1SourceEmail, Tab1SourcePass);
                                 imapClient.Timeout = 10000;
                             }
@@ -467,7 +467,7 @@ namespace MacMBoxExport
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L010012");
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 if (Ex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -511,7 +511,7 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + Ex + " in VC.T1NT_L010013");
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
 
                             string regionalServer = Tab1SourceHost;
                             regionalServer = regionalServer.Replace("mail.", "");
@@ -524,7 +524,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L010014");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
 
 
                                 string regionalServer = Tab1SourceHost;
@@ -540,7 +540,7 @@ namespace MacMBoxExport
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L010015");
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 if (Ex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>

@@ -167,6 +167,7 @@ namespace MacMBoxExport
 			        var index = Tab1SourceEmail.IndexOf('@');
 			        var serverName = "";
 			        Tab1SourceHost = "";
+			        Tab1SourcePort = Constants.IMAP_PORT;
 			        // With no "@" in the address the host stays empty, and the connection attempt
 			        // goes ahead with an empty host.
 			        if (index != -1)

@@ -378,8 +378,15 @@ namespace MacMBoxExport
                             {
                                 string msg1 = String.Format("{0} exception caught", exPST1);
                                 Log.WriteErrorLog(" " + msg1 + " in VC.Thread08");
-                                // This continue leaves iForIndex unchanged, unlike the
-                                // skipped-folder path.
+                                // The folder is skipped with the placeholder entries of an empty
+                                // one, and iForIndex is advanced like on the skipped-folder path.
+                                ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                ExportedStatusList.Insert(iForIndex, "Skipped");
+                                inputListFinPSTFolderInfo.Insert(iForIndex, null);
+                                iTotFoldersSkippedCount += 1;
+                                iFileCountForDispaly += 1;
+                                iForIndex = iForIndex + 1;
                                 continue;
                             }
                         }// isPST
@@ -478,7 +485,15 @@ namespace MacMBoxExport
                                     this.MboxErrorAlert();
                                 });
                                 // When the mailbox writer cannot be opened, the folder's messages
-                                // are not processed and no list entries are inserted for it.
+                                // are not processed. It gets the placeholder entries of an empty
+                                // folder, and iForIndex is advanced like on the skipped-folder path.
+                                ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                ExportedStatusList.Insert(iForIndex, "Skipped");
+                                inputListFinMBOXFileInfo.Insert(iForIndex, null);
+                                iTotFoldersSkippedCount += 1;
+                                iFileCountForDispaly += 1;
+                                iForIndex = iForIndex + 1;
                                 continue;
                             }
 
@@ -598,12 +613,9 @@ namespace MacMBoxExport
                                                             {
                                                                 this.MboxErrorAlert();
                                                             });
-                                                            // On failure, the index is advanced here, but the
-                                                            // iteration goes on to the message loop and the
-                                                            // increment at the end of the body.
-                                                            iForIndex += 1;
-                                                            iFileCountForDispaly += 1;
-
+                                                            // The iteration goes on to the message loop and the
+                                                            // increment at the end of the body, which advance
+                                                            // the index once.
                                                             continue;
                                                         }
                                                     }
@@ -618,8 +630,6 @@ namespace MacMBoxExport
                                             {
                                                 string msg1 = String.Format("{0} exception caught", exTB3);
                                                 Log.WriteErrorLog(" " + msg1 + " in VC.Thread15");
-                                                iForIndex += 1;
-                                                iFileCountForDispaly += 1;
                                             }
                                         }
                                     }
@@ -938,8 +948,25 @@ namespace MacMBoxExport
                         if (bIsSave == true)
                         {
                             // The full message is fetched only after the filter passes, so
-                            // filtered messages cost only a header read.
-                            MailMessage mailMessage = imapClient.FetchMessage(listIndexJ);
+                            // filtered messages cost only a header read. A message that cannot be
+                            // fetched counts as failed, and the loop goes on to the next one.
+                            MailMessage mailMessage = null;
+                            try
+                            {
+                                mailMessage = imapClient.FetchMessage(listIndexJ);
+                            }
+                            catch (Exception exMessage2)
+                            {
+                                string msg1 = String.Format("{0} exception caught", exMessage2);
+                                Log.WriteErrorLog(" " + msg1 + " in VC.Thread20-03");
+                                FailedEMailsPerFolderCountList[iForIndex] = FailedEMailsPerFolderCountList[iForIndex] + 1;
+                                iTotFailedEmailsCount += 1;
+                                BeginInvokeOnMainThread(() =>
+                                {
+                                    this.UpdateExportStatus();
+                                });
+                                continue;
+                            }
 
                             try
                             {
@@ -3569,6 +3596,12 @@ namespace MacMBoxExport
                                 {
                                     string msg1 = String.Format("{0} exception caught", exOLM3);
                                     Log.WriteErrorLog(" " + msg1 + " in VC.Thread131");
+                                    FailedEMailsPerFolderCountList[iForIndex] = FailedEMailsPerFolderCountList[iForIndex] + 1;
+                                    iTotFailedEmailsCount += 1;
+                                    BeginInvokeOnMainThread(() =>
+                                    {
+                                        this.UpdateExportStatus();
+                                    });
                                 }
                             }
                         }

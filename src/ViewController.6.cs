@@ -372,7 +372,7 @@ namespace MacMBoxExport
                 //Subject
                 try
                 {
-                    strCsvStr = strCsvStr + csvDelimiter + mapiMessageObj.Subject + csvDelimiter + csvSeparator;
+                    strCsvStr = strCsvStr + csvDelimiter + mapiMessageObj.Subject.Replace("\"", "") + csvDelimiter + csvSeparator;
                 }
                 catch
                 {

@@ -439,7 +439,7 @@ namespace MacMBoxExport
                     xmlStr = xmlStr.Remove(location, endLocation - location);
 
                     // bulid OPFMessageCopyModDate
-                    string idata = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
+                    string idata = mapiMessage.DeliveryTime.ToString("s");
                     string subjStr = string.Empty;
                     subjStr = oldModDString + " xml:space=\"preserve\">" + idata + newModDString;
                     xmlStr = xmlStr.Insert(location, subjStr);
@@ -463,7 +463,7 @@ namespace MacMBoxExport
                     xmlStr = xmlStr.Remove(location, endLocation - location);
 
                     // bulid OPFMessageCopyReceivedTime
-                    string idata = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
+                    string idata = mapiMessage.DeliveryTime.ToString("s");
                     string subjStr = string.Empty;
                     subjStr = oldReceivedTimeStr + " xml:space=\"preserve\">" + idata + newReceivedTimeStr;
                     xmlStr = xmlStr.Insert(location, subjStr);
@@ -487,7 +487,7 @@ namespace MacMBoxExport
                     xmlStr = xmlStr.Remove(location, endLocation - location);
 
                     // bulid OPFMessageCopySentTime
-                    string idata = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
+                    string idata = mapiMessage.DeliveryTime.ToString("s");
                     string subjStr = string.Empty;
                     subjStr = oldSentTimeStr + " xml:space=\"preserve\">" + idata + newSentTimeStr;
                     xmlStr = xmlStr.Insert(location, subjStr);
@@ -532,6 +532,7 @@ namespace MacMBoxExport
             {
                 var message = string.Format("{0} exception caught", ex);
                 Log.WriteErrorLog(" " + message + " CXF015");
+                throw;
             }
         }
         private void CreateOLMFile(string strFolderPath, string strOLMPath)
@@ -555,7 +556,7 @@ namespace MacMBoxExport
                         FileInfo fileInfo = new FileInfo(entryName);
                         string name = string.Empty;
                         name = entryName.Remove(0, strFolderPath.Length + 1);
-                        if (fileInfo.Attributes == FileAttributes.Directory)
+                        if (fileInfo.Attributes.HasFlag(FileAttributes.Directory))
                         {
                             name += "/";
                         }
@@ -580,7 +581,7 @@ namespace MacMBoxExport
                         int fileSize = 0;
                         try
                         {
-                            if (fileInfo.Attributes != FileAttributes.Directory)
+                            if (!fileInfo.Attributes.HasFlag(FileAttributes.Directory))
                             {
                                 byte[] data = File.ReadAllBytes(entryName);
                                 uint crc = Crc32.CountCrc(data);
@@ -639,7 +640,7 @@ namespace MacMBoxExport
                         fs.Write(contnet_5e, 0, 4);
                         fs.Write(contnet_6, 0, 4);
 
-                        if (fileInfo.Attributes != FileAttributes.Directory)
+                        if (!fileInfo.Attributes.HasFlag(FileAttributes.Directory))
                         {
                             byte[] data = File.ReadAllBytes(entryName);
                             fs.Write(data, 0, data.Length);
@@ -664,7 +665,7 @@ namespace MacMBoxExport
                         FileInfo fileInfo = new FileInfo(entryName);
                         string name = string.Empty;
                         name = entryName.Remove(0, strFolderPath.Length + 1);
-                        if (fileInfo.Attributes == FileAttributes.Directory)
+                        if (fileInfo.Attributes.HasFlag(FileAttributes.Directory))
                         {
                             name += "/";
                         }
@@ -687,7 +688,7 @@ namespace MacMBoxExport
                         int fileSize = 0;
                         try
                         {
-                            if (fileInfo.Attributes != FileAttributes.Directory)
+                            if (!fileInfo.Attributes.HasFlag(FileAttributes.Directory))
                             {
                                 byte[] data = File.ReadAllBytes(entryName);
 

@@ -58,13 +58,14 @@ namespace MacMBoxExport.Tests
 
         /// <summary>
         /// Logs in, sets the options, chooses the export type and a destination folder (Browse), starts the backup,
-        /// answers the completion and trial alerts and shows the report; returns the run folder it wrote into.
+        /// answers the completion and trial alerts and shows the report; returns the run folder it wrote into. The login
+        /// is alice's unless another is given.
         /// </summary>
-        public string Export(string format, string options = "")
+        public string Export(string format, string options = "", string login = null)
         {
             string destination = Path.Combine(Home, "backup");
             Directory.CreateDirectory(destination);
-            Run(Login + options + "click StartEmailBk\nchoose Tab2Combo " + format + "\nclick Tab2Box1DestPathBrowseBT\n" + destination +
+            Run((login ?? Login) + options + "click StartEmailBk\nchoose Tab2Combo " + format + "\nclick Tab2Box1DestPathBrowseBT\n" + destination +
                 "\nclick Tab2StartBackup\nwait 120 StopButton Show Report\n\n\nshow Tab4Table");
             return Directory.GetDirectories(destination).Single();
         }

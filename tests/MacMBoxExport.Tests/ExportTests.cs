@@ -102,6 +102,20 @@ namespace MacMBoxExport.Tests
             Assert.Contains("\"Photos & notes\",\"Hi Alice, here is the photo & my notes.\",\"carol@example.com\"", csv);
             Assert.Contains("\"erik@example.de\",\"team@example.de\",\"\",\"März.txt; \"", csv);
             Assert.Contains("\"invoice.pdf; \"", csv);
+
+            // Bob's inbox holds one message whose subject has quotes; they are dropped, so the columns stay in place.
+            using (var bob = ImapExportTests.Bob())
+            {
+                bob.Inbox.Open(MailKit.FolderAccess.ReadWrite);
+                if (bob.Inbox.Count > 0)
+                    bob.Inbox.Store(Enumerable.Range(0, bob.Inbox.Count).ToList(), new MailKit.StoreFlagsRequest(MailKit.StoreAction.Add, MailKit.MessageFlags.Deleted));
+                bob.Inbox.Expunge();
+                bob.Inbox.Append(new MailKit.AppendRequest(MimeMessage.Load(new MemoryStream(Encoding.ASCII.GetBytes(
+                    "From: dave@example.org\r\nTo: bob@example.com\r\nSubject: Say \"hi\" to Bob\r\n\r\nSee you.\r\n")))));
+            }
+            string login = App.Login.Replace("alice@", "bob@").Replace("alice-pass", "bob-pass");
+            csv = File.ReadAllText(Path.Combine(new App().Export("CSV", "", login), "Inbox", "Inbox.csv"));
+            Assert.Contains("\",\"Say hi to Bob\",\"See you.", csv);
         }
 
         [Fact]

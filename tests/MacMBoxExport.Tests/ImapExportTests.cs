@@ -12,7 +12,7 @@ namespace MacMBoxExport.Tests
         const string Account = "choose Tab2Combo IMAP\ntype Tab2Box3EmailEdit bob@example.com\ntype Tab2Box3PassEdit bob-pass\n" +
             "type Tab2Box3HostEdit 127.0.0.1\ntype Tab2Box3PortEdit 10143\n";
 
-        static ImapClient Bob()
+        internal static ImapClient Bob()
         {
             var client = new ImapClient();
             client.Connect("127.0.0.1", 10143, SecureSocketOptions.None);
