@@ -1,6 +1,6 @@
 // Stand-in for Aspose.Words (License, LoadOptions, Document, SaveFormat), handing the conversion on to
 // Debian's LibreOffice (package libreoffice-writer-nogui, `soffice --headless --convert-to`).
-// Written from the project's callers (src/ViewController.cs, src/ViewController.5.cs); only the members they use.
+// Written from the project's callers (src/ViewController.cs, src/ViewController.Export.cs); only the members they use.
 using System;
 using System.Diagnostics;
 using System.IO;

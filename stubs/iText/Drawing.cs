@@ -1,6 +1,6 @@
 // Stand-in for iText 7 (the watermark parts: iText.Kernel.Pdf.Canvas, .Extgstate, iText.Kernel.Colors, .Geom, .Font,
 // iText.IO.Font, iText.Layout), drawing with PdfSharpCore 1.3.67's XGraphics. Written from the project's caller
-// (src/ViewController.8.cs WaterMarkPdf); only the members it uses.
+// (src/ViewController.Outlets.cs WaterMarkPdf); only the members it uses.
 using System;
 using System.Collections.Generic;
 using PdfSharpCore.Drawing;

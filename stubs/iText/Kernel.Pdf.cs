@@ -1,6 +1,6 @@
 // Stand-in for iText 7 (iText.Kernel.Pdf: reading a PDF, embedding files, writing it out on Close), handing on to
-// PdfSharpCore 1.3.67. Written from the project's callers (src/ViewController.5.cs, src/ViewController.8.cs); only
-// the members they use.
+// PdfSharpCore 1.3.67. Written from the project's callers (src/ViewController.Export.cs,
+// src/ViewController.Outlets.cs); only the members they use.
 using System;
 using System.Collections.Generic;
 using System.IO;
