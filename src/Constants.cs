@@ -16,8 +16,7 @@ namespace MacMBoxExport
         public const int Const_csv = 7;
         public const int const_isTB = 8;
         public const int const_isOLM = 9;
-        // DOC
-        public const int const_isMSEXCHANGE_10 = 10;
+        public const int const_isDOC = 10;
         public const int const_isTXT = 11;
         public const int const_isPDF = 12;
         public const int const_isImap = 13;
@@ -25,9 +24,8 @@ namespace MacMBoxExport
         public const int const_isGoogleApps = 15;
         public const int const_isOffice365 = 16;
         public const int const_isLiveExchange = 17;
-        // Rediffmail and Yahoo in the format list
-        public const int const_isYandex = 18;
-        public const int const_isZoho = 19;
+        public const int const_isRediffmail = 18;
+        public const int const_isYahoo = 19;
 
         public const string IMAP_PORT = "993";
 

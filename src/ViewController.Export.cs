@@ -53,7 +53,7 @@ namespace MacMBoxExport
 
                 string[] info = null;
 
-                PersonalStorage storage15 = null;
+                PersonalStorage personalStorage = null;
                 folderInfo_Write = null;
                 FolderInfo mainFolder = null;
 
@@ -80,15 +80,15 @@ namespace MacMBoxExport
                         // A PST must be created before the loop runs. If creation fails, nothing
                         // can be written, so the run ends through the error-completion path
                         // instead of going through the folders.
-                        storage15 = PersonalStorage.Create(curFilePath, FileFormatVersion.Unicode);
+                        personalStorage = PersonalStorage.Create(curFilePath, FileFormatVersion.Unicode);
 
-                        folderInfo_Write = storage15.RootFolder;
+                        folderInfo_Write = personalStorage.RootFolder;
                         // mainFolder keeps the PST root. Each folder's walk starts again from it
                         // at the top of its loop iteration.
                         mainFolder = folderInfo_Write;
 
                         // The store display name matches the file's base name without the suffix.
-                        storage15.Store.ChangeDisplayName(modifiedDate + "_TalsaTix");
+                        personalStorage.Store.ChangeDisplayName(modifiedDate + "_TalsaTix");
                     }
                     catch (Exception exSavePST1)
                     {
@@ -104,7 +104,7 @@ namespace MacMBoxExport
 
                 // All IMAP-style targets share one top-level folder per run. Its name starts from
                 // the run stamp.
-                if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isYandex || iExportType == (int)Constants.const_isZoho || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
+                if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isRediffmail || iExportType == (int)Constants.const_isYahoo || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
                 {
                     info = date.GetDateTimeFormats();
                     string modifiedDate = info[15];
@@ -165,9 +165,9 @@ namespace MacMBoxExport
                             TBProfilePath = destTBPath;
                             if (TBProfilePath.Length <= 0)
                             {
-                                // flag12 = 1 tells the per-folder step to fall back to
+                                // NoTBProfileFlag = 1 tells the per-folder step to fall back to
                                 // strDestFilePath instead of TBProfilePath.
-                                this.flag12 = 1;
+                                this.NoTBProfileFlag = 1;
                             }
                             else
                             {
@@ -233,7 +233,7 @@ namespace MacMBoxExport
                         }
                         else
                         {
-                            this.flag12 = 1;
+                            this.NoTBProfileFlag = 1;
                         }
                     }
                     catch (Exception exTB4)
@@ -546,9 +546,9 @@ namespace MacMBoxExport
                             string strTBFilePath = "";
                             try
                             {
-                                // flag12 marks a run with no usable profile path. Folders are then
+                                // NoTBProfileFlag marks a run with no usable profile path. Folders are then
                                 // placed under the plain destination.
-                                if (flag12 == 1)
+                                if (NoTBProfileFlag == 1)
                                 {
                                     strTBFilePath = strDestFilePath;
                                 }
@@ -644,7 +644,7 @@ namespace MacMBoxExport
                                 continue;
                             }
                         }
-                        else if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isYandex || iExportType == (int)Constants.const_isZoho || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
+                        else if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isRediffmail || iExportType == (int)Constants.const_isYahoo || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
                         {
                             // The IMAP destination path is the run's top-level folder plus the
                             // source path, for example "TalsaTix_X/Inbox/Work".
@@ -864,7 +864,7 @@ namespace MacMBoxExport
                     iTotalMessages = 0;
                     num = 0;
                     // The same client and message numbering are read for every folder in the loop.
-                    int listCountNum = imapClient.GetMessageCount();
+                    int listCountNum = pop3Client.GetMessageCount();
 
                     // ProgressValue is the share of the bar taken by one message. With 4 messages
                     // each step adds 25, so the bar reaches 100 on the last one. With 0 messages,
@@ -874,7 +874,7 @@ namespace MacMBoxExport
                     Progress = 0;
                     // POP3 message numbers start at 1, so the loop runs from 1 up to the count
                     // inclusive.
-                    for (int listIndexJ = 1; listIndexJ <= imapClient.GetMessageCount(); listIndexJ++)
+                    for (int listIndexJ = 1; listIndexJ <= pop3Client.GetMessageCount(); listIndexJ++)
                     {
                         string selAttachName = string.Empty;
                         string selAttachPath = string.Empty;
@@ -891,7 +891,7 @@ namespace MacMBoxExport
                         /*** MESSAGE INFO EXTRACTED ***/
                         try
                         {
-                            messageInfo = imapClient.GetMessageInfo(listIndexJ);
+                            messageInfo = pop3Client.GetMessageInfo(listIndexJ);
                         }
                         catch (Exception exMessage1)
                         {
@@ -953,7 +953,7 @@ namespace MacMBoxExport
                             MailMessage mailMessage = null;
                             try
                             {
-                                mailMessage = imapClient.FetchMessage(listIndexJ);
+                                mailMessage = pop3Client.FetchMessage(listIndexJ);
                             }
                             catch (Exception exMessage2)
                             {
@@ -2568,7 +2568,7 @@ namespace MacMBoxExport
                                 }
                             }
 
-                            else if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isYandex || iExportType == (int)Constants.const_isZoho || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
+                            else if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isRediffmail || iExportType == (int)Constants.const_isYahoo || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
                             {
                                 try
                                 {
@@ -2676,7 +2676,7 @@ namespace MacMBoxExport
                                     continue;
                                 }
                             }
-                            else if (iExportType == (int)Constants.const_isMSEXCHANGE_10)
+                            else if (iExportType == (int)Constants.const_isDOC)
                             {
                                 try
                                 {
@@ -3064,7 +3064,7 @@ namespace MacMBoxExport
                                         sw.Write(strReport);
                                         sw.Flush();
 
-                                        // This conversion runs only for const_isMSEXCHANGE_10, and
+                                        // This conversion runs only for const_isDOC, and
                                         // the output is a .doc file.
                                         Aspose.Words.Document doc = new Aspose.Words.Document(ms);
                                         doc.Save(strPdfPathTemp, Aspose.Words.SaveFormat.Doc);

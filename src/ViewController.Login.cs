@@ -177,7 +177,7 @@ namespace MacMBoxExport
             int count = 0;
             try
             {
-                count = imapClient.GetMessageCount();
+                count = pop3Client.GetMessageCount();
                 Node root = new Node("Inbox(" + count.ToString() + ")", "Inbox", "", ino, iPno, 1, 0, count);
 
                 // new never yields null, so this branch never runs.
@@ -210,7 +210,7 @@ namespace MacMBoxExport
         /// <summary>
         /// Runs on a background worker thread, so every UI change here is posted through
         /// BeginInvokeOnMainThread. Returns 1 when login fails, after an alert has been queued, and
-        /// 0 when imapClient holds a connected Pop3Client.
+        /// 0 when pop3Client holds a connected Pop3Client.
         /// </summary>
         public int Tab1NextThread_Login()
         {
@@ -227,11 +227,11 @@ namespace MacMBoxExport
                 {
                     try
                     {
-                        imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
+                        pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
                         // The 10 second timeout is set only after the constructor returns. Any
                         // connect or login that happens inside the constructor therefore runs
                         // under the client's default timeout.
-                        imapClient.Timeout = 10000;
+                        pop3Client.Timeout = 10000;
                     }
                     catch (Exception ex)
                     {
@@ -239,12 +239,12 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + Ex + " in VC.T1NT_L01001");
                         try
                         {
-                            // If the first constructor threw, imapClient may still hold a client
+                            // If the first constructor threw, pop3Client may still hold a client
                             // from an earlier login or be null. The fallback hosts are tried in a
                             // fixed order, and each failure moves on to the next one.
-                            imapClient?.Dispose();
-                            imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.mail.us-west-2.awsapps.com", sPort, Tab1SourceEmail, Tab1SourcePass);
-                            imapClient.Timeout = 10000;
+                            pop3Client?.Dispose();
+                            pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client("imap.mail.us-west-2.awsapps.com", sPort, Tab1SourceEmail, Tab1SourcePass);
+                            pop3Client.Timeout = 10000;
                         }
                         catch (Exception ex1)
                         {
@@ -252,17 +252,17 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L01002");
                             try
                             {
-                                imapClient?.Dispose();
-                                imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.mail.us-west-1.awsapps.com", sPort, Tab1SourceEmail, Tab1SourcePass);
-                                imapClient.Timeout = 10000;
+                                pop3Client?.Dispose();
+                                pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client("imap.mail.us-west-1.awsapps.com", sPort, Tab1SourceEmail, Tab1SourcePass);
+                                pop3Client.Timeout = 10000;
                             }
                             catch (Exception ex2)
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L01003");
-                                // imapClient is disposed before returning 1, so callers must not
+                                // pop3Client is disposed before returning 1, so callers must not
                                 // use it after a failed login.
-                                imapClient?.Dispose();
+                                pop3Client?.Dispose();
                                 // The alert is chosen from the first attempt's exception text
                                 // (Ex), not the last one, so a wrong password on the user's own
                                 // host still shows the credentials alert even when a fallback host
@@ -297,8 +297,8 @@ namespace MacMBoxExport
                 {
                     try
                     {
-                        imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
-                        imapClient.Timeout = 10000;
+                        pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
+                        pop3Client.Timeout = 10000;
                     }
                     catch (Exception ex)
                     {
@@ -306,11 +306,11 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + Ex + " in VC.T1NT_L01004");
                         try
                         {
-                            imapClient?.Dispose();
+                            pop3Client?.Dispose();
                             // The GoDaddy fallbacks are tried in order: the host the user gave,
                             // then the European server, then the Asian server.
-                            imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.europe.secureserver.net", sPort, Tab1SourceEmail, Tab1SourcePass);
-                            imapClient.Timeout = 10000;
+                            pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client("imap.europe.secureserver.net", sPort, Tab1SourceEmail, Tab1SourcePass);
+                            pop3Client.Timeout = 10000;
                         }
                         catch (Exception ex1)
                         {
@@ -318,16 +318,16 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L01005");
                             try
                             {
-                                imapClient?.Dispose();
-                                imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.asia.secureserver.net", sPort, Tab1SourceEmail, Tab1SourcePass);
-                                imapClient.Timeout = 10000;
+                                pop3Client?.Dispose();
+                                pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client("imap.asia.secureserver.net", sPort, Tab1SourceEmail, Tab1SourcePass);
+                                pop3Client.Timeout = 10000;
                             }
 
                             catch (Exception ex2)
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L01006");
-                                imapClient?.Dispose();
+                                pop3Client?.Dispose();
                                 if (Ex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -359,10 +359,10 @@ namespace MacMBoxExport
                 {
                     try
                     {
-                        imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
+                        pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
                         // Horde and the generic hosting providers use a 15 second timeout instead
                         // of the 10 seconds used for the other named providers.
-                        imapClient.Timeout = 15000;
+                        pop3Client.Timeout = 15000;
                     }
                     catch (Exception ex)
                     {
@@ -371,15 +371,15 @@ namespace MacMBoxExport
                         try
                         {
 
-                            imapClient?.Dispose();
+                            pop3Client?.Dispose();
 
 
                             string regionalServer = Tab1SourceHost;
                             // Strips every "mail." substring, not only a leading prefix. For
                             // example, "mail.example.com" becomes "example.com".
                             regionalServer = regionalServer.Replace("mail.", "");
-                            imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(regionalServer, sPort, Tab1SourceEmail, Tab1SourcePass);
-                            imapClient.Timeout = 15000;
+                            pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(regionalServer, sPort, Tab1SourceEmail, Tab1SourcePass);
+                            pop3Client.Timeout = 15000;
                         }
                         catch (Exception ex1)
                         {
@@ -387,7 +387,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L01008");
                             try
                             {
-                                imapClient?.Dispose();
+                                pop3Client?.Dispose();
 
 
                                 string regionalServer = Tab1SourceHost;
@@ -398,15 +398,15 @@ namespace MacMBoxExport
                                     // name.
                                     regionalServer = Tab1SourceEmail.Substring(startIndex + 1);
                                 }
-                                imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(regionalServer, sPort, Tab1SourceEmail, Tab1SourcePass);
-                                imapClient.Timeout = 15000;
+                                pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(regionalServer, sPort, Tab1SourceEmail, Tab1SourcePass);
+                                pop3Client.Timeout = 15000;
                             }
 
                             catch (Exception ex2)
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L01009");
-                                imapClient?.Dispose();
+                                pop3Client?.Dispose();
                                 if (Ex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -438,8 +438,8 @@ namespace MacMBoxExport
                 {
                     try
                     {
-                        imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
-                        imapClient.Timeout = 10000;
+                        pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
+                        pop3Client.Timeout = 10000;
                     }
                     catch (Exception ex)
                     {
@@ -447,11 +447,11 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + Ex + " in VC.T1NT_L010010");
                         try
                         {
-                            imapClient?.Dispose();
+                            pop3Client?.Dispose();
                             // IBM Verse tries the user's host first, then the "ap" server, then
                             // the "ce" server.
-                            imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.notes.ap.collabserv.com", sPort, Tab1SourceEmail, Tab1SourcePass);
-                            imapClient.Timeout = 10000;
+                            pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client("imap.notes.ap.collabserv.com", sPort, Tab1SourceEmail, Tab1SourcePass);
+                            pop3Client.Timeout = 10000;
                         }
                         catch (Exception ex1)
                         {
@@ -459,15 +459,15 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L010011");
                             try
                             {
-                                imapClient?.Dispose();
-                                imapClient = new Aspose.Email.Clients.Pop3.Pop3Client("imap.notes.ce.collabserv.com", sPort, Tab1SourceEmail, Tab1SourcePass);
-                                imapClient.Timeout = 10000;
+                                pop3Client?.Dispose();
+                                pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client("imap.notes.ce.collabserv.com", sPort, Tab1SourceEmail, Tab1SourcePass);
+                                pop3Client.Timeout = 10000;
                             }
                             catch (Exception ex2)
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L010012");
-                                imapClient?.Dispose();
+                                pop3Client?.Dispose();
                                 if (Ex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -502,8 +502,8 @@ namespace MacMBoxExport
                 {
                     try
                     {
-                        imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
-                        imapClient.Timeout = 15000;
+                        pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
+                        pop3Client.Timeout = 15000;
                     }
                     catch (Exception ex)
                     {
@@ -511,12 +511,12 @@ namespace MacMBoxExport
                         Log.WriteErrorLog(" " + Ex + " in VC.T1NT_L010013");
                         try
                         {
-                            imapClient?.Dispose();
+                            pop3Client?.Dispose();
 
                             string regionalServer = Tab1SourceHost;
                             regionalServer = regionalServer.Replace("mail.", "");
-                            imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(regionalServer, sPort, Tab1SourceEmail, Tab1SourcePass);
-                            imapClient.Timeout = 15000;
+                            pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(regionalServer, sPort, Tab1SourceEmail, Tab1SourcePass);
+                            pop3Client.Timeout = 15000;
                         }
                         catch (Exception ex1)
                         {
@@ -524,7 +524,7 @@ namespace MacMBoxExport
                             Log.WriteErrorLog(" " + Ex1 + " in VC.T1NT_L010014");
                             try
                             {
-                                imapClient?.Dispose();
+                                pop3Client?.Dispose();
 
 
                                 string regionalServer = Tab1SourceHost;
@@ -533,14 +533,14 @@ namespace MacMBoxExport
                                 {
                                     regionalServer = Tab1SourceEmail.Substring(startIndex + 1);
                                 }
-                                imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(regionalServer, sPort, Tab1SourceEmail, Tab1SourcePass);
-                                imapClient.Timeout = 15000;
+                                pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(regionalServer, sPort, Tab1SourceEmail, Tab1SourcePass);
+                                pop3Client.Timeout = 15000;
                             }
                             catch (Exception ex2)
                             {
                                 string Ex2 = string.Format("{0} exception caught", ex2);
                                 Log.WriteErrorLog(" " + Ex2 + " in VC.T1NT_L010015");
-                                imapClient?.Dispose();
+                                pop3Client?.Dispose();
                                 if (Ex.IndexOf("Invalid Credentials", StringComparison.CurrentCultureIgnoreCase) != -1)
                                 {
                                     BeginInvokeOnMainThread(() =>
@@ -575,8 +575,8 @@ namespace MacMBoxExport
                     // IMAPLoginError.
                     try
                     {
-                        imapClient = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
-                        imapClient.SecurityOptions = Aspose.Email.Clients.SecurityOptions.Auto;
+                        pop3Client = new Aspose.Email.Clients.Pop3.Pop3Client(Tab1SourceHost, sPort, Tab1SourceEmail, Tab1SourcePass);
+                        pop3Client.SecurityOptions = Aspose.Email.Clients.SecurityOptions.Auto;
 
                     }
                     catch (Exception ex)
@@ -610,9 +610,9 @@ namespace MacMBoxExport
                     // These property reads do not store anything useful. They can still throw, in
                     // which case the outer catch reports the error. The null check after them only
                     // runs if both reads returned.
-                    var tmpClient = imapClient.AccessToken;
-                    var tmpMsg = imapClient.CurrentConnection;
-                    if (imapClient == null)
+                    var tmpClient = pop3Client.AccessToken;
+                    var tmpMsg = pop3Client.CurrentConnection;
+                    if (pop3Client == null)
                     {
                         Log.WriteErrorLog("imapclient is null in VC.T1NT_L02");
                         return 1;
@@ -716,14 +716,14 @@ namespace MacMBoxExport
         }
 
         /// <summary>
-        /// DoWork handler for the Next/Login button. iTab1SourceConnectionStatus stays true after a
+        /// DoWork handler for the Next/Login button. bTab1SourceConnectionStatus stays true after a
         /// successful login, so later clicks skip logging in and only switch tabs.
         /// </summary>
         private void NextButtonClick_Tab1_Thread(Object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             try
             {
-                if (!iTab1SourceConnectionStatus)
+                if (!bTab1SourceConnectionStatus)
                 {
                     
                    
@@ -739,7 +739,7 @@ namespace MacMBoxExport
                         {
                             StopTab1ProgressBar();
                         });
-                        iTab1SourceConnectionStatus = false;
+                        bTab1SourceConnectionStatus = false;
                         BeginInvokeOnMainThread(() =>
                         {
                             EnableTab1LoginButton();
@@ -765,7 +765,7 @@ namespace MacMBoxExport
                     });
                     // Set before the tree worker starts. If the tree fill fails, a later click
                     // still skips the login step.
-                    iTab1SourceConnectionStatus = true;
+                    bTab1SourceConnectionStatus = true;
                     BeginInvokeOnMainThread(() =>
                     {
                         ChangeTab1ToTab2Status();

@@ -557,7 +557,7 @@ namespace MacMBoxExport
 			Tab1ConnectionStatusText.StringValue = "Connecting. Please wait...";
 			// Reset before the worker runs, so a success flag left over from a previous attempt is
 			// not read as this attempt's result.
-			iTab1SourceConnectionStatus = false;
+			bTab1SourceConnectionStatus = false;
 
 			// The login runs off the UI thread so the progress animation keeps running. The worker
 			// has no completion handler attached here, so any UI update must be marshalled back

@@ -535,7 +535,7 @@ namespace MacMBoxExport
         /// </summary>
         public string GetSavingName(MapiMessage mapiMessage, Aspose.Email.MailMessage mailMessages, int iFileNo)
         {
-            string strXqjValue = string.Empty;
+            string strSavingName = string.Empty;
             string strSubject = string.Empty;
             string strFrom = string.Empty;
             string strDay = string.Empty;
@@ -620,50 +620,50 @@ namespace MacMBoxExport
 
             if (SelectedNamingCon == 0)
             {
-                strXqjValue = strSubject + "_" + strDay + "-" + strMonth + "-" + strYear;
+                strSavingName = strSubject + "_" + strDay + "-" + strMonth + "-" + strYear;
             }
             else if (SelectedNamingCon == 1)
             {
-                strXqjValue = strFrom + "_" + strSubject + "_" + strYear + "-" + strMonth + "-" + strDay;
+                strSavingName = strFrom + "_" + strSubject + "_" + strYear + "-" + strMonth + "-" + strDay;
             }
             else if (SelectedNamingCon == 2)
             {
-                strXqjValue = strFrom + "_" + strSubject + "_" + strDay + "-" + strMonth + "-" + strYear;
+                strSavingName = strFrom + "_" + strSubject + "_" + strDay + "-" + strMonth + "-" + strYear;
             }
             else if (SelectedNamingCon == 3)
             {
-                strXqjValue = strDay + "-" + strMonth + "-" + strYear + "_" + strFrom + "_" + strSubject;
+                strSavingName = strDay + "-" + strMonth + "-" + strYear + "_" + strFrom + "_" + strSubject;
             }
             else if (SelectedNamingCon == 4)
             {
-                strXqjValue = strYear + "-" + strMonth + "-" + strDay + " " + strHour + "_" + strMinute + "_" + strSecond + "_" + strFrom + "_" + strSubject;
+                strSavingName = strYear + "-" + strMonth + "-" + strDay + " " + strHour + "_" + strMinute + "_" + strSecond + "_" + strFrom + "_" + strSubject;
             }
             else if (SelectedNamingCon == 5)
             {
                 // Numbers are not zero-padded, and hour and minute are joined with no separator.
                 // Day 5, month 3, 9:07 gives "<year>-3-5-97".
-                strXqjValue = strYear + "-" + strMonth + "-" + strDay + "-" + strHour + strMinute;
+                strSavingName = strYear + "-" + strMonth + "-" + strDay + "-" + strHour + strMinute;
             }
             else if (SelectedNamingCon == 6)
             {
-                strXqjValue = strFrom + "_" + strYear + "-" + strMonth + "-" + strDay + "-" + strHour + strMinute;
+                strSavingName = strFrom + "_" + strYear + "-" + strMonth + "-" + strDay + "-" + strHour + strMinute;
             }
             else if (SelectedNamingCon == 7)
             {
-                strXqjValue = strMonth + "-" + strDay + "-" + strYear + "_" + strSubject + "_" + strFrom;
+                strSavingName = strMonth + "-" + strDay + "-" + strYear + "_" + strSubject + "_" + strFrom;
             }
             else if (SelectedNamingCon == 8)
             {
-                strXqjValue = strYear + "-" + strMonth + "-" + strDay + "_" + strFrom + "_" + strSubject;
+                strSavingName = strYear + "-" + strMonth + "-" + strDay + "_" + strFrom + "_" + strSubject;
             }
             else if (SelectedNamingCon == 9)
             {
                 // This scheme uses only the running number, so the caller's iFileNo alone keeps
                 // the names distinct.
-                strXqjValue = iFileNo.ToString();
+                strSavingName = iFileNo.ToString();
             }
 
-            return strXqjValue;
+            return strSavingName;
         }
 
         /// <summary>

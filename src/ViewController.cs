@@ -65,7 +65,7 @@ namespace MacMBoxExport
         private string strCsvAttDir = string.Empty;
         private string strCsvFileName = string.Empty;
         private int Tab2StopFlag;
-        private int strTempFolderLen;
+        private int iTempFolderLen;
         private int iTotMsgFilesCount;
         private int iCurMsgFilesCount;
         private int iTotConvertedEmailsCount;
@@ -77,12 +77,12 @@ namespace MacMBoxExport
         private string Tab1SourcePass;
         private string Tab1SourceHost;
         private string Tab1SourcePort;
-        private Pop3Client imapClient;
+        private Pop3Client pop3Client;
         private int IMAPAppendAlertReturnFlag;
-        private int flag12;
+        private int NoTBProfileFlag;
         string TBProfilePath;
         string strDestFilePathForDisplay;
-        Boolean iTab1SourceConnectionStatus;
+        Boolean bTab1SourceConnectionStatus;
         private string Tab2StatusText;
 
         private bool T3C1;
@@ -530,7 +530,7 @@ namespace MacMBoxExport
                     Tab2Box1DestPathHelp.ToolTip = Constants.TAB3_TB_HELP_TEXT;
 
                     // Clearing both clients means no connection from an earlier run is reused.
-                    imapClient = null;
+                    pop3Client = null;
                     imapClientDest = null;
                 }
                 catch (Exception Ex)
@@ -585,11 +585,11 @@ namespace MacMBoxExport
                 // The temp folder defaults to the Desktop. Its length is stored alongside it, so
                 // the two must be updated together if the path changes.
                 strTempFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-                strTempFolderLen = strTempFolder.Length;
+                iTempFolderLen = strTempFolder.Length;
                 iTotMsgFilesCount = 0;
                 iCurConvertedEMailsPerFolder = 0;
                 downButton = false;
-                iTab1SourceConnectionStatus = false;
+                bTab1SourceConnectionStatus = false;
             }
             catch (Exception Ex)
             {
