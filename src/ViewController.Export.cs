@@ -58,7 +58,7 @@ namespace MacMBoxExport
                 FolderInfo mainFolder = null;
 
                 //get file name and path
-                if (iExportType == (int)Constants.Const_PST)
+                if (iExportType == Constants.Const_PST)
                 {
                     // GetDateTimeFormats returns a culture-dependent list. The same entry [15] is
                     // used for the file, the IMAP folder and the profile folder, so all of them
@@ -104,19 +104,19 @@ namespace MacMBoxExport
 
                 // All IMAP-style targets share one top-level folder per run. Its name starts from
                 // the run stamp.
-                if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isRediffmail || iExportType == (int)Constants.const_isYahoo || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
+                if (iExportType == Constants.const_isImap || iExportType == Constants.const_isGMail || iExportType == Constants.const_isRediffmail || iExportType == Constants.const_isYahoo || iExportType == Constants.const_isGoogleApps || iExportType == Constants.const_isLiveExchange || iExportType == Constants.const_isOffice365)
                 {
                     info = date.GetDateTimeFormats();
                     string modifiedDate = info[15];
                     strDestFilePath = "TalsaTix_" + modifiedDate;
                     try
                     {
-                        if (iExportType == (int)Constants.const_isOffice365)
+                        if (iExportType == Constants.const_isOffice365)
                         {
                             // Office 365 uses the bare stamp as the top-level folder name.
                             strDestFilePath = modifiedDate;
                         }
-                        else if (iExportType == (int)Constants.const_isImap)
+                        else if (iExportType == Constants.const_isImap)
                         {
                             // On a server whose hierarchy delimiter is ".", a dot in the stamp
                             // would be read as a folder level. Dots become "-" so the stamp stays
@@ -148,7 +148,7 @@ namespace MacMBoxExport
 
                 //create file .sbd 
                 MboxrdStorageWriter mboxrdStorageWriterTBRoot = null;
-                if (iExportType == (int)Constants.const_isTB)
+                if (iExportType == Constants.const_isTB)
                 {
                     // If no mail-client profile is found, the chosen destination folder serves as
                     // the profile root.
@@ -284,26 +284,26 @@ namespace MacMBoxExport
                         FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
                         ExportedStatusList.Insert(iForIndex, "Skipped");
 
-                        if (iExportType == (int)Constants.Const_PST)
+                        if (iExportType == Constants.Const_PST)
                         {
                             // The placeholder's type matches what this format stores per folder:
                             // null for writers and folder objects, "" for paths.
                             inputListFinPSTFolderInfo.Insert(iForIndex, null);
                         }
-                        if (iExportType == (int)Constants.const_isOLM)
+                        if (iExportType == Constants.const_isOLM)
                         {
                             inputListFinOLMFolderInfo.Insert(iForIndex, "");
                         }
-                        if (iExportType == (int)Constants.const_isMBOX)
+                        if (iExportType == Constants.const_isMBOX)
                         {
                             inputListFinMBOXFileInfo.Insert(iForIndex, null);
                         }
-                        if (iExportType == (int)Constants.Const_csv)
+                        if (iExportType == Constants.Const_csv)
                         {
                             inputListFinCSVFolderInfo.Insert(iForIndex, "");
                             inputListFinCSVAttFolderInfo.Insert(iForIndex, "");
                         }
-                        if (iExportType == (int)Constants.const_isTB)
+                        if (iExportType == Constants.const_isTB)
                         {
                             inputListFinTBFileInfo.Insert(iForIndex, null);
                         }
@@ -326,7 +326,7 @@ namespace MacMBoxExport
                         // nested under the previous folder.
                         folderInfo_Write = mainFolder; // has PST
 
-                        if (iExportType == (int)Constants.Const_PST)
+                        if (iExportType == Constants.Const_PST)
                         {
                             try
                             {
@@ -391,7 +391,7 @@ namespace MacMBoxExport
                             }
                         }// isPST
                         //for Mbox
-                        else if (iExportType == (int)Constants.const_isMBOX)
+                        else if (iExportType == Constants.const_isMBOX)
                         {
                             string DirDest = string.Empty;
 
@@ -499,7 +499,7 @@ namespace MacMBoxExport
 
                         }// if Mbox
                         //for csv file
-                        else if (iExportType == (int)Constants.Const_csv)
+                        else if (iExportType == Constants.Const_csv)
                         {
                             try
                             {
@@ -541,7 +541,7 @@ namespace MacMBoxExport
                                 Log.WriteErrorLog(" " + msg1 + " in VC.Thread13");
                             }
                         }
-                        else if (iExportType == (int)Constants.const_isTB)
+                        else if (iExportType == Constants.const_isTB)
                         {
                             string strTBFilePath = "";
                             try
@@ -644,7 +644,7 @@ namespace MacMBoxExport
                                 continue;
                             }
                         }
-                        else if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isRediffmail || iExportType == (int)Constants.const_isYahoo || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
+                        else if (iExportType == Constants.const_isImap || iExportType == Constants.const_isGMail || iExportType == Constants.const_isRediffmail || iExportType == Constants.const_isYahoo || iExportType == Constants.const_isGoogleApps || iExportType == Constants.const_isLiveExchange || iExportType == Constants.const_isOffice365)
                         {
                             // The IMAP destination path is the run's top-level folder plus the
                             // source path, for example "TalsaTix_X/Inbox/Work".
@@ -654,7 +654,7 @@ namespace MacMBoxExport
 
                             try
                             {
-                                if (iExportType == (int)Constants.const_isOffice365)
+                                if (iExportType == Constants.const_isOffice365)
                                 {
                                     strIMAPDestPath = strIMAPDestPath.Replace("/", "_");
                                     // Office 365 folder names are cut to 20 characters. If that
@@ -684,7 +684,7 @@ namespace MacMBoxExport
                                         }
                                     }
                                 }
-                                else if (iExportType == (int)Constants.const_isImap)
+                                else if (iExportType == Constants.const_isImap)
                                 {
                                     string strIMAPSplitter = string.Empty; //will be replaced the original splitter of folder path                                        
                                     // The path is rebuilt from the run folder, because its dots
@@ -767,7 +767,7 @@ namespace MacMBoxExport
                             }
                         }
                         // for OLM
-                        else if (iExportType == (int)Constants.const_isOLM)
+                        else if (iExportType == Constants.const_isOLM)
                         {
                             try
                             {
@@ -819,24 +819,24 @@ namespace MacMBoxExport
                     iFileCountForDispaly += 1;
 
                     iCurConvertedEMailsPerFolder = 0;
-                    if (iExportType == (int)Constants.Const_PST)
+                    if (iExportType == Constants.Const_PST)
                     {
                         inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
                     }
-                    if (iExportType == (int)Constants.const_isOLM)
+                    if (iExportType == Constants.const_isOLM)
                     {
                         inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
                     }
-                    if (iExportType == (int)Constants.const_isMBOX)
+                    if (iExportType == Constants.const_isMBOX)
                     {
                         inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
                     }
-                    if (iExportType == (int)Constants.Const_csv)
+                    if (iExportType == Constants.Const_csv)
                     {
                         inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
                         inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
                     }
-                    if (iExportType == (int)Constants.const_isTB)
+                    if (iExportType == Constants.const_isTB)
                     {
                         inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
                     }
@@ -1074,7 +1074,7 @@ namespace MacMBoxExport
                                 continue;
                             }
 
-                            if (iExportType == (int)Constants.Const_PST)
+                            if (iExportType == Constants.Const_PST)
                             {
                                 try
                                 {
@@ -1126,7 +1126,7 @@ namespace MacMBoxExport
                                 }
                             }
 
-                            else if (iExportType == (int)Constants.const_isEML || iExportType == (int)Constants.Const_eml_x)
+                            else if (iExportType == Constants.const_isEML || iExportType == Constants.Const_eml_x)
                             {
                                 string strFileName = string.Empty;
 
@@ -1200,7 +1200,7 @@ namespace MacMBoxExport
                                     strEmlPath = strDestFilePath + "/" + ConvertedEMailsPerFolderCountList[iForIndex] + ".eml";
                                 }
 
-                                if (iExportType == (int)Constants.Const_eml_x)
+                                if (iExportType == Constants.Const_eml_x)
                                 {
                                     // EMLX reuses the EML path and only changes the extension,
                                     // from ".eml" to ".emlx".
@@ -1251,7 +1251,7 @@ namespace MacMBoxExport
                                 }
                             }
 
-                            else if (iExportType == (int)Constants.const_isMSG)
+                            else if (iExportType == Constants.const_isMSG)
                             {
                                 string strFileName = string.Empty;
                                 try
@@ -1362,7 +1362,7 @@ namespace MacMBoxExport
                                 }
                             }
 
-                            else if (iExportType == (int)Constants.const_isMBOX)
+                            else if (iExportType == Constants.const_isMBOX)
                             {
                                 try
                                 {
@@ -1407,9 +1407,9 @@ namespace MacMBoxExport
                                     continue;
                                 }
                             }
-                            else if (iExportType == (int)Constants.const_isMHT || iExportType == (int)Constants.const_isHTML)
+                            else if (iExportType == Constants.const_isMHT || iExportType == Constants.const_isHTML)
                             {
-                                if (iExportType == (int)Constants.const_isMHT)
+                                if (iExportType == Constants.const_isMHT)
                                 {
                                     string strFileName = string.Empty;
                                     try
@@ -1910,7 +1910,7 @@ namespace MacMBoxExport
                                 }
                             }
 
-                            else if (iExportType == (int)Constants.Const_csv)
+                            else if (iExportType == Constants.Const_csv)
                             {
                                 string strAttachments = string.Empty;
                                 string strCsvHeader = "";
@@ -1986,7 +1986,7 @@ namespace MacMBoxExport
 
                                 continue;
                             }
-                            else if (iExportType == (int)Constants.const_isPDF)
+                            else if (iExportType == Constants.const_isPDF)
                             {
                                 // One temporary directory holds the current message's attachments
                                 // until they are embedded in its PDF.
@@ -2504,7 +2504,7 @@ namespace MacMBoxExport
                                     continue;
                                 }
                             }
-                            else if (iExportType == (int)Constants.const_isTB)
+                            else if (iExportType == Constants.const_isTB)
                             {
                                 try
                                 {
@@ -2568,7 +2568,7 @@ namespace MacMBoxExport
                                 }
                             }
 
-                            else if (iExportType == (int)Constants.const_isImap || iExportType == (int)Constants.const_isGMail || iExportType == (int)Constants.const_isRediffmail || iExportType == (int)Constants.const_isYahoo || iExportType == (int)Constants.const_isGoogleApps || iExportType == (int)Constants.const_isLiveExchange || iExportType == (int)Constants.const_isOffice365)
+                            else if (iExportType == Constants.const_isImap || iExportType == Constants.const_isGMail || iExportType == Constants.const_isRediffmail || iExportType == Constants.const_isYahoo || iExportType == Constants.const_isGoogleApps || iExportType == Constants.const_isLiveExchange || iExportType == Constants.const_isOffice365)
                             {
                                 try
                                 {
@@ -2676,7 +2676,7 @@ namespace MacMBoxExport
                                     continue;
                                 }
                             }
-                            else if (iExportType == (int)Constants.const_isDOC)
+                            else if (iExportType == Constants.const_isDOC)
                             {
                                 try
                                 {
@@ -3122,7 +3122,7 @@ namespace MacMBoxExport
                                     continue;
                                 }
                             }
-                            else if (iExportType == (int)Constants.const_isTXT)
+                            else if (iExportType == Constants.const_isTXT)
                             {
                                 try
                                 {
@@ -3562,7 +3562,7 @@ namespace MacMBoxExport
                                     continue;
                                 }
                             }
-                            else if (iExportType == (int)Constants.const_isOLM)
+                            else if (iExportType == Constants.const_isOLM)
                             {
                                 try
                                 {

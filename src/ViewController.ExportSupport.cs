@@ -297,7 +297,7 @@ namespace MacMBoxExport
 
 		public void Tab2ShowBusyCursor()
 		{
-			((NSView)Tab2WaitCursor).Hidden = false;
+			Tab2WaitCursor.Hidden = false;
 			Tab2WaitCursor.StartAnimation(this);
 		}
 
@@ -308,14 +308,14 @@ namespace MacMBoxExport
 
 		public void ShowFirstProgressBar()
 		{
-			((NSView)FirstProgressBar).Hidden = false;
+			FirstProgressBar.Hidden = false;
 			FirstProgressBar.StartAnimation(this);
 		}
 
 		public void HideFirstProgressBar()
 		{
 			FirstProgressBar.StopAnimation(this);
-			((NSView)FirstProgressBar).Hidden = true;
+			FirstProgressBar.Hidden = true;
 		}
 
 		/// <summary>
@@ -332,7 +332,7 @@ namespace MacMBoxExport
 
 		public void ShowTab1ProgressBar1()
 		{
-			((NSView)Tab1ProgressBar).Hidden = false;
+			Tab1ProgressBar.Hidden = false;
 			Tab1ProgressBar.StartAnimation(this);
 			Tab1ConnectionStatusText.StringValue = "Connecting0. Please wait...";
 		}
@@ -340,7 +340,7 @@ namespace MacMBoxExport
 		public void HideTab1ProgressBar()
 		{
 			Tab1ProgressBar.StopAnimation(this);
-			((NSView)Tab1ProgressBar).Hidden = true;
+			Tab1ProgressBar.Hidden = true;
 		}
 
 		/// <summary>
@@ -523,7 +523,7 @@ namespace MacMBoxExport
 						}
 						catch (Exception ex3)
 						{
-							string strError3 = string.Format("{0} exception caught", (object)ex3);
+							string strError3 = string.Format("{0} exception caught", ex3);
 							Log.WriteErrorLog(" " + strError3 + " in VC.CIF01");
 							return 1;
 						}
@@ -536,7 +536,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				string strError = string.Format("{0} exception caught", (object)ex);
+				string strError = string.Format("{0} exception caught", ex);
 				Log.WriteErrorLog(" " + strError + " in VC.CIF03");
 				return 1;
 			}
@@ -556,7 +556,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				string strError = string.Format("{0} exception caught", (object)ex);
+				string strError = string.Format("{0} exception caught", ex);
 				Log.WriteErrorLog(" " + strError + " in VC.MEA01");
 			}
 		}
@@ -574,7 +574,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				string strError = string.Format("{0} exception caught", (object)ex);
+				string strError = string.Format("{0} exception caught", ex);
 				Log.WriteErrorLog(" " + strError + " in VC.GSDI01");
 				return null;
 			}
@@ -639,7 +639,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				string strError = string.Format("{0} exception caught", (object)ex);
+				string strError = string.Format("{0} exception caught", ex);
 				Log.WriteErrorLog(" " + strError + " in VC.FTBP01");
 				return tbInfo;
 			}
@@ -647,8 +647,8 @@ namespace MacMBoxExport
 
 		public void CallTab4()
 		{
-			((NSView)Tab2LeftPane).Hidden = true;
-			((NSView)Tab1LeftPane).Hidden = false;
+			Tab2LeftPane.Hidden = true;
+			Tab1LeftPane.Hidden = false;
 			// The report view is prepared before switching to the fourth tab, index 3.
 			EmailBackupReportsClick(this);
 			NSTabViewItem tab4 = TabView.Item(3);

@@ -338,7 +338,7 @@ namespace MacMBoxExport
                 // i. The watermark is placed at fixed coordinates in PDF points from the page's
                 // lower-left corner, so it lands in the same spot on every page whatever that
                 // page's size.
-                iText.Layout.Canvas canvas = new iText.Layout.Canvas(p, pdfDoc, (iText.Kernel.Geom.Rectangle)pdfDoc.GetDefaultPageSize());
+                iText.Layout.Canvas canvas = new iText.Layout.Canvas(p, pdfDoc, pdfDoc.GetDefaultPageSize());
                 canvas.ShowTextAligned(ph, 297, 450,
                         1,
                       iText.Layout.Properties.TextAlignment.CENTER,

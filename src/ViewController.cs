@@ -207,7 +207,6 @@ namespace MacMBoxExport
         /// </summary>
         public void GetTab3Filters()
         {
-            int check1 = (int)Tab3Check1.State;
             if (Tab3Check1.State == NSCellStateValue.On)
             {
                 T3C1 = true;
