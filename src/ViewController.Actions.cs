@@ -513,7 +513,7 @@ namespace MacMBoxExport
 
                 // Export types 14 to 19 are fixed providers whose host and port come from
                 // constants; any other account type uses the host and port the user typed.
-                if (iExportType == 14)
+                if (iExportType == Constants.const_isGMail)
                 {
                     IMAPHostDest = Constants.GMAIL_HOST;
                     IMAPPortDest = Constants.IMAP_PORT;
@@ -526,7 +526,7 @@ namespace MacMBoxExport
                         IMAPEmailDest = IMAPEmailDest + Constants.GMAIL_ID;
                     }
                 }
-                else if (iExportType == 15)
+                else if (iExportType == Constants.const_isGoogleApps)
                 {
                     IMAPHostDest = Constants.GMAIL_HOST;
                     IMAPPortDest = Constants.IMAP_PORT;
@@ -536,7 +536,7 @@ namespace MacMBoxExport
                         IMAPEmailDest = IMAPEmailDest + Constants.GMAIL_ID;
                     }
                 }
-                else if (iExportType == 16)
+                else if (iExportType == Constants.const_isOffice365)
                 {
                     IMAPHostDest = Constants.OUTLOOK_HOST;
                     IMAPPortDest = Constants.IMAP_PORT;
@@ -546,7 +546,7 @@ namespace MacMBoxExport
                         IMAPEmailDest = IMAPEmailDest + Constants.OUTLOOK_ID;
                     }
                 }
-                else if (iExportType == 17)
+                else if (iExportType == Constants.const_isLiveExchange)
                 {
                     IMAPHostDest = Constants.OUTLOOK_HOST;
                     IMAPPortDest = Constants.IMAP_PORT;
@@ -556,7 +556,7 @@ namespace MacMBoxExport
                         IMAPEmailDest = IMAPEmailDest + Constants.OUTLOOK_ID;
                     }
                 }
-                else if (iExportType == 18)
+                else if (iExportType == Constants.const_isRediffmail)
                 {
                     IMAPHostDest = Constants.REDIFF_HOST;
                     IMAPPortDest = Constants.IMAP_PORT;
@@ -566,7 +566,7 @@ namespace MacMBoxExport
                         IMAPEmailDest = IMAPEmailDest + Constants.REDIFF_ID;
                     }
                 }
-                else if (iExportType == 19)
+                else if (iExportType == Constants.const_isYahoo)
                 {
                     IMAPHostDest = Constants.YAHOO_HOST;
                     IMAPPortDest = Constants.IMAP_PORT;

@@ -77,7 +77,7 @@ namespace MacMBoxExport
 				}
 				// Codes 0 to 12 are local file formats in GetExportTypeString. Codes 13 and up are
 				// mail accounts, which have no local destination folder to open.
-				if (iExportType < 13)
+				if (iExportType < Constants.const_isImap)
 				{
 					Process.Start(strDestFilePath);
 				}
@@ -132,7 +132,7 @@ namespace MacMBoxExport
 				}
 				// Same split as in OnExportComplete: only local file formats open a destination
 				// folder.
-				if (iExportType < 13)
+				if (iExportType < Constants.const_isImap)
 				{
 					Process.Start(strDestFilePath);
 					// Quotes keep a path with spaces as a single argument to "open".
@@ -160,64 +160,64 @@ namespace MacMBoxExport
 			switch (selectedText)
 			{
 			case "EML":
-				iExportType = 1;
+				iExportType = Constants.const_isEML;
 				break;
 			case "EMLX":
-				iExportType = 2;
+				iExportType = Constants.Const_eml_x;
 				break;
 			case "HTML":
-				iExportType = 5;
+				iExportType = Constants.const_isHTML;
 				break;
 			case "MSG":
-				iExportType = 3;
+				iExportType = Constants.const_isMSG;
 				break;
 			case "DOC":
-				iExportType = 10;
+				iExportType = Constants.const_isDOC;
 				break;
 			case "MBOX":
-				iExportType = 4;
+				iExportType = Constants.const_isMBOX;
 				break;
 			case "Gmail":
-				iExportType = 14;
+				iExportType = Constants.const_isGMail;
 				break;
 			case "Thunderbird":
-				iExportType = 8;
+				iExportType = Constants.const_isTB;
 				break;
 			case "OLM":
-				iExportType = 9;
+				iExportType = Constants.const_isOLM;
 				break;
 			case "MHT":
-				iExportType = 6;
+				iExportType = Constants.const_isMHT;
 				break;
 			case "CSV":
-				iExportType = 7;
+				iExportType = Constants.Const_csv;
 				break;
 			case "G Suite":
-				iExportType = 15;
+				iExportType = Constants.const_isGoogleApps;
 				break;
 			case "Outlook":
-				iExportType = 17;
+				iExportType = Constants.const_isLiveExchange;
 				break;
 			case "IMAP":
-				iExportType = 13;
+				iExportType = Constants.const_isImap;
 				break;
 			case "PDF":
-				iExportType = 12;
+				iExportType = Constants.const_isPDF;
 				break;
 			case "TXT":
-				iExportType = 11;
+				iExportType = Constants.const_isTXT;
 				break;
 			case "Rediffmail":
-				iExportType = 18;
+				iExportType = Constants.const_isRediffmail;
 				break;
 			case "Office365":
-				iExportType = 16;
+				iExportType = Constants.const_isOffice365;
 				break;
 			case "Yahoo":
-				iExportType = 19;
+				iExportType = Constants.const_isYahoo;
 				break;
 			case "PST":
-				iExportType = 0;
+				iExportType = Constants.Const_PST;
 				break;
 			}
 		}
@@ -231,64 +231,64 @@ namespace MacMBoxExport
 			string iExportTypeString = " ";
 			switch (ExportType)
 			{
-			case 0:
+			case Constants.Const_PST:
 				iExportTypeString = "PST";
 				break;
-			case 1:
+			case Constants.const_isEML:
 				iExportTypeString = "EML";
 				break;
-			case 2:
+			case Constants.Const_eml_x:
 				iExportTypeString = "EMLX";
 				break;
-			case 3:
+			case Constants.const_isMSG:
 				iExportTypeString = "MSG";
 				break;
-			case 4:
+			case Constants.const_isMBOX:
 				iExportTypeString = "MBOX";
 				break;
-			case 5:
+			case Constants.const_isHTML:
 				iExportTypeString = "HTML";
 				break;
-			case 6:
+			case Constants.const_isMHT:
 				iExportTypeString = "MHT";
 				break;
-			case 7:
+			case Constants.Const_csv:
 				iExportTypeString = "CSV";
 				break;
-			case 8:
+			case Constants.const_isTB:
 				iExportTypeString = "Thunderbird";
 				break;
-			case 9:
+			case Constants.const_isOLM:
 				iExportTypeString = "OLM";
 				break;
-			case 10:
+			case Constants.const_isDOC:
 				iExportTypeString = "DOC";
 				break;
-			case 11:
+			case Constants.const_isTXT:
 				iExportTypeString = "TXT";
 				break;
-			case 12:
+			case Constants.const_isPDF:
 				iExportTypeString = "PDF";
 				break;
-			case 13:
+			case Constants.const_isImap:
 				iExportTypeString = "IMAP";
 				break;
-			case 14:
+			case Constants.const_isGMail:
 				iExportTypeString = "Gmail";
 				break;
-			case 15:
+			case Constants.const_isGoogleApps:
 				iExportTypeString = "G Suite";
 				break;
-			case 16:
+			case Constants.const_isOffice365:
 				iExportTypeString = "Office365";
 				break;
-			case 17:
+			case Constants.const_isLiveExchange:
 				iExportTypeString = "Outlook";
 				break;
-			case 18:
+			case Constants.const_isRediffmail:
 				iExportTypeString = "Rediffmail";
 				break;
-			case 19:
+			case Constants.const_isYahoo:
 				iExportTypeString = "Yahoo";
 				break;
 			}

@@ -35,7 +35,7 @@ namespace MacMBoxExport
             MainThreadCompleteFlag = 1;
             ShowXButton();
 
-            if (iExportType == 9)
+            if (iExportType == Constants.const_isOLM)
             {
                 try
                 {
@@ -70,7 +70,7 @@ namespace MacMBoxExport
             {
                 // Types 13 to 19 write to the destination IMAP account, so the path is logged with
                 // that account as a prefix.
-                if (iExportType == 13 || iExportType == 14 || iExportType == 15 || iExportType == 16 || iExportType == 17 || iExportType == 18 || iExportType == 19)
+                if (iExportType == Constants.const_isImap || iExportType == Constants.const_isGMail || iExportType == Constants.const_isGoogleApps || iExportType == Constants.const_isOffice365 || iExportType == Constants.const_isLiveExchange || iExportType == Constants.const_isRediffmail || iExportType == Constants.const_isYahoo)
                 {
                     Log.WriteLog("Destination Path : " + IMAPEmailDest + "/" + strDestFilePath);
                 }

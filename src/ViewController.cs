@@ -573,7 +573,7 @@ namespace MacMBoxExport
                 Tab2WaitCursor.Hidden = true;
                 ProgressValue = 0;
                 Progress = 0;
-                iExportType = 0;
+                iExportType = Constants.Const_PST;
                 SelectedNamingCon = 0;
                 iFileCountForDispaly = 0;
                 IntermediateProgress = 0;
