@@ -185,7 +185,7 @@ namespace MacMBoxExport
                                 try
                                 {
                                     // Create the subdirectory.
-                                    DirectoryInfo di = Directory.CreateDirectory(TBProfilePath);
+                                    Directory.CreateDirectory(TBProfilePath);
                                 }
                                 catch (Exception exTB1)
                                 {
@@ -522,7 +522,7 @@ namespace MacMBoxExport
                                 try
                                 {
                                     strCsvAttDir = strDestFilePath + "/" + strCurFolder + "/" + "Attachments";
-                                    DirectoryInfo di = Directory.CreateDirectory(strCsvAttDir);
+                                    Directory.CreateDirectory(strCsvAttDir);
                                 }
                                 catch (Exception excsv1)
                                 {
@@ -577,7 +577,7 @@ namespace MacMBoxExport
                                         curTBPath = curTBPath + "/" + strCurDir + ".sbd";
                                         if (!Directory.Exists(curTBPath))
                                         {
-                                            DirectoryInfo di = Directory.CreateDirectory(curTBPath);
+                                            Directory.CreateDirectory(curTBPath);
                                         }
                                         if (Directory.Exists(curTBPath))
                                         {
@@ -804,7 +804,7 @@ namespace MacMBoxExport
                             dirPath = dirPath + "/" + strCurFolder;
                             try
                             {
-                                DirectoryInfo di = Directory.CreateDirectory(dirPath);
+                                Directory.CreateDirectory(dirPath);
                             }
                             catch (Exception eFolder1)
                             {
@@ -1552,7 +1552,7 @@ namespace MacMBoxExport
 
                                                 try
                                                 {
-                                                    DirectoryInfo di = Directory.CreateDirectory(attachmentPath);
+                                                    Directory.CreateDirectory(attachmentPath);
                                                 }
                                                 catch (Exception exHtml1)
                                                 {
@@ -2005,7 +2005,7 @@ namespace MacMBoxExport
                                     strPdfTempPath = strPdfTempPath + "TalsaTix" + "/Pdf";
                                     if (!Directory.Exists(strPdfTempPath))
                                     {
-                                        DirectoryInfo di = Directory.CreateDirectory(strPdfTempPath);
+                                        Directory.CreateDirectory(strPdfTempPath);
                                     }
                                     else
                                     {
@@ -2704,7 +2704,7 @@ namespace MacMBoxExport
 
                                             try
                                             {
-                                                DirectoryInfo di = Directory.CreateDirectory(attachmentPath);
+                                                Directory.CreateDirectory(attachmentPath);
                                             }
                                             catch (Exception exExchange1)
                                             {
@@ -3152,7 +3152,7 @@ namespace MacMBoxExport
 
                                             try
                                             {
-                                                DirectoryInfo di = Directory.CreateDirectory(attachmentPath);
+                                                Directory.CreateDirectory(attachmentPath);
                                             }
                                             catch (Exception exText2)
                                             {
